@@ -22,7 +22,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
             return;
 
         // Dont move if moving camera
-        if (CameraMove.cameraMove != null && CameraMove.cameraMove.cameraMoveState != CameraMove.CameraMoveState.Static)
+        if (CameraMove.cameraMove != null && CameraMove.cameraMove.cameraMoveState != CameraMove.CameraMoveMode.None)
             return;
 
         // Records the offset between the object and where the pointer ray hits its horizontal
@@ -44,7 +44,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
             return;
 
         // Dont move if moving camera
-        if (CameraMove.cameraMove != null && CameraMove.cameraMove.cameraMoveState !=  CameraMove.CameraMoveState.Static)
+        if (CameraMove.cameraMove != null && CameraMove.cameraMove.cameraMoveState !=  CameraMove.CameraMoveMode.None)
             return;
 
         
