@@ -54,6 +54,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.time = Time.deltaTime = 0;
             Input.touchSupported = false;
+            Input.mousePosition = Vector3.zero;
             Input.held.Clear();
             Input.heldLastFrame.Clear();
             Input.axes.Clear();

@@ -279,7 +279,7 @@ namespace UnityEngine
 
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {
-            return SceneManagement.SceneManager.scenes.ContainsKey(levelName);
+            return levelName != null && SceneManagement.SceneManager.scenes.ContainsKey(levelName);
         }
     }
 
