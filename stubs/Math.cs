@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public float this[int i]
         {
             get => i switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException() };
@@ -37,7 +36,7 @@ namespace UnityEngine
         public static Vector3 zero => default; public static Vector3 one => new(1, 1, 1);
         public static Vector3 up => new(0, 1, 0); public static Vector3 down => new(0, -1, 0);
         public static Vector3 left => new(-1, 0, 0); public static Vector3 right => new(1, 0, 0);
-        public static Vector3 forward => new(0, 0, 1); public static Vector3 back => new(0, 0, -1);
+        public static Vector3 forward => new(0, 0, 1);
         public float sqrMagnitude => x * x + y * y + z * z; public float magnitude => MathF.Sqrt(sqrMagnitude);
         public Vector3 normalized { get { float m = magnitude; return m < 1e-5f ? zero : this / m; } }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -52,7 +51,6 @@ namespace UnityEngine
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Reflect(Vector3 d, Vector3 n) => d - 2 * Dot(d, n) * n;
         public static float Angle(Vector3 from, Vector3 to)
         { float d = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude); return d < 1e-15f ? 0 : MathF.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg; }
@@ -101,7 +99,6 @@ namespace UnityEngine
             float w = 1 + d, n = MathF.Sqrt(c.sqrMagnitude + w * w);
             return new(c.x / n, c.y / n, c.z / n, w / n);
         }
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var z = forward.normalized;
@@ -117,15 +114,14 @@ namespace UnityEngine
             if (y.y > z.z) { s = MathF.Sqrt(1 + y.y - x.x - z.z) * 2; return new((y.x + x.y) / s, s / 4, (z.y + y.z) / s, (z.x - x.z) / s); }
             s = MathF.Sqrt(1 + z.z - x.x - y.y) * 2; return new((z.x + x.z) / s, (z.y + y.z) / s, s / 4, (x.y - y.x) / s);
         }
-        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
     }
 
     public static class Mathf
     {
-        public const float PI = MathF.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
+        public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
         public static float Abs(float f) => MathF.Abs(f); public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f); public static float Tan(float f) => MathF.Tan(f);
-        public static float Acos(float f) => MathF.Acos(f); public static float Sqrt(float f) => MathF.Sqrt(f);
+        public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Min(float a, float b) => MathF.Min(a, b); public static float Max(float a, float b) => MathF.Max(a, b);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v; public static float Clamp01(float v) => Clamp(v, 0, 1);
     }
@@ -136,7 +132,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new(1, 1, 1);
-        public static Color black => new(0, 0, 0);
         public static Color red => new(1, 0, 0);
         public static Color operator *(Color c, float d) => new(c.r * d, c.g * d, c.b * d, c.a * d);
         public static Color operator *(float d, Color c) => c * d;

@@ -28,7 +28,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.black; }
     }
 
     public class Renderer : Component

@@ -74,8 +74,6 @@ namespace UnityEngine.EventSystems
 
         void Awake() { current = this; }
 
-        public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
-
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
             if (selected == currentSelectedGameObject) return;
