@@ -266,9 +266,9 @@ namespace UnityEngine
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, Android, IPhonePlayer }
 
-    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, French, German, Japanese }
+    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional }
 
     public static class Application
     {

@@ -67,7 +67,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; internal set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
