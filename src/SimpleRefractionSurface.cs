@@ -67,14 +67,17 @@ public class SimpleRefractionSurface : LightInteractive
 
 		if (refractDir!=Vector3.zero)
 		{
-			// Assumes OnLightEnter already added a child; when the enter call found total internal
-			// reflection, children is empty.
+			// A beam that entered past the critical angle has no child yet: refract as on enter.
+			if (lightSegment.children.Count == 0)
+				OnLightEnter (lightSegment, hit);
 			LightSegment childSeg = lightSegment.children [0];
 
 			childSeg.startPoint = hit.point;
 			childSeg.direction = refractDir;
 			childSeg.startIntensity = lightSegment.GetIntensityAt (1.0f);
 		}
+		else
+			lightSegment.DestroyAll (false);
 	}
 
 	public override void OnLightExit (LightSegment lightSegment)

@@ -106,7 +106,7 @@ public class LightTests : EngineTest
         Assert.True(c == null);
     }
 
-    // 12: Snell's law (45 deg in, index 1.5: sin 0.471 out); none on total reflection
+    // 12: Snell's law (45 deg in, index 1.5: sin 0.471 out); turned while lit, none on total reflection, then bent again
     [Fact]
     public void Refraction()
     {
@@ -118,12 +118,13 @@ public class LightTests : EngineTest
         Assert.Equal("0.96 0 -0.29", V(c.direction));
         Assert.Equal(b.endPoint, c.startPoint);
         Assert.Equal(b.GetIntensityAt(1), c.startIntensity, 3);
-        r.relativeRefractiveIndex = 0.6f;
-        r.transform.position = Vector3.up * 5;
+        r.relativeRefractiveIndex = 0.8f;
+        r.transform.rotation = Quaternion.Euler(0, 60, 0);
         F(1);
-        r.transform.position = Vector3.right * 5;
-        F(2);
         Assert.Empty(b.children);
+        r.transform.rotation = Quaternion.Euler(0, 45, 0);
+        F(1);
+        Assert.Equal("0.96 0 0.29", V(b.children[0].direction));
     }
 
     // 13: (Not)Enough once a crossing, with material, to the door; Enter / Stay over threshold; zero
