@@ -91,7 +91,7 @@ public class Plant : MonoBehaviour
 			{
 				accumulatedIntensity = 0;
 			}
-			else if (accumulatedIntensity < requiredIntensity && lit)
+			if (accumulatedIntensity < requiredIntensity && lit)
 			{
 				LightDown ();
 			}

@@ -222,13 +222,15 @@ public class LightTests : EngineTest
         Assert.Equal("USB Burnt", Log(p.mRenderer));
     }
 
-    // 15: fixedRequiredTime counts seconds; dark, it goes down unless remainLitup
-    [Fact]
-    public void TimedPlantGoesDark()
+    // 15: fixedRequiredTime counts seconds; dark, it goes down unless remainLitup, timed or not
+    [Theory]
+    [InlineData(0.75f, 0.5f)]
+    [InlineData(0, 2)]
+    public void PlantGoesDark(float time, float light)
     {
         Plant p = MakePlant();
-        s.startIntensity = 0.5f;
-        p.fixedRequiredTime = 0.75f;
+        s.startIntensity = light;
+        p.fixedRequiredTime = time;
         F(2);
         Assert.Equal("", log);
         F(1);
