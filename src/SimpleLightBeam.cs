@@ -48,10 +48,10 @@ public class SimpleLightBeam : MonoBehaviour
 			for (int j = 0; j < gridNumHeight; j++)
 			{
 				Vector3 pos = Vector3.zero;
-				// Rows run from -dimension.y/2 to +dimension.y/2; e.g. 3 rows over 2 units sit at
-				// -1, 0 and 1.
-				pos.y = pos.y - dimension.y / 2 + height * j;
-				pos.z = pos.z - dimension.x / 2 + width * i;
+				// Rows are centred, running from -dimension.y/2 to +dimension.y/2 when there are two
+				// or more; e.g. 3 rows over 2 units sit at -1, 0 and 1, a single row at 0.
+				pos.y = pos.y - height * (gridNumHeight - 1) / 2 + height * j;
+				pos.z = pos.z - width * (gridNumWidth - 1) / 2 + width * i;
 
 
 				var sourceGO = Instantiate (lightSourcePref, pos, Quaternion.identity);

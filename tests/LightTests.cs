@@ -242,22 +242,25 @@ public class LightTests : EngineTest
         Assert.Equal("UD Normal", Log(p.mRenderer));
     }
 
-    // 23: sources over dimension in the local Z-Y plane with the grid's light values
+    // 23: sources over dimension in the local Z-Y plane with the grid's light values; one column on the centre line
     [Fact]
     public void LightGrid()
     {
         Scene();
-        var g = new GameObject("Grid").AddComponent<SimpleLightBeam>();
-        g.transform.position = new Vector3(1, 2, 3);
-        g.lightSourcePref = src;
-        g.gridNumWidth = 3;
-        g.gridNumHeight = 2;
-        g.dimension = new Vector2(2, 1);
-        g.startIntensity = 0.8f;
-        g.attenuation = 0.2f;
-        g.lightColor = Color.red;
+        foreach (int w in new[] { 3, 1 })
+        {
+            var g = new GameObject("Grid").AddComponent<SimpleLightBeam>();
+            g.transform.position = new Vector3(1, 2, 3);
+            g.lightSourcePref = src;
+            g.gridNumWidth = w;
+            g.gridNumHeight = 2;
+            g.dimension = new Vector2(2, 1);
+            g.startIntensity = 0.8f;
+            g.attenuation = 0.2f;
+            g.lightColor = Color.red;
+        }
         F(1);
-        Assert.Equal("1 1.5 2;1 2.5 2;1 1.5 3;1 2.5 3;1 1.5 4;1 2.5 4", V(Probe.all.Select(l => l.transform.position).ToArray()));
+        Assert.Equal("1 1.5 2;1 2.5 2;1 1.5 3;1 2.5 3;1 1.5 4;1 2.5 4;1 1.5 3;1 2.5 3", V(Probe.all.Select(l => l.transform.position).ToArray()));
         Assert.All(Probe.all, l => Assert.Equal((0.8f, 0.2f, Color.red), (l.startIntensity, l.attenuation, l.lightColor)));
     }
 
