@@ -93,7 +93,7 @@ public class Rotatable : MonoBehaviour, ISelectHandler, IDeselectHandler
 		// rotation saved at drag start.
 		Quaternion lookRot = Quaternion.FromToRotation (startPoint - transform.position, intersect - transform.position);
 
-		transform.rotation = initRot * lookRot;
+		transform.rotation = lookRot * initRot;
 	}
 
 	public virtual void OnSelect (BaseEventData eventData)

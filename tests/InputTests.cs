@@ -137,17 +137,17 @@ public class InputTests : EngineTest
         Near(Quaternion.Euler(0, 10, 0) * Fw(root), Fw(m));
     }
 
-    // 20: StartRayRotation / RotateToRay turn the mirror by the swept angle on the plane
+    // 20: StartRayRotation / RotateToRay turn the tilted mirror about the axis by the swept angle
     [Fact]
     public void RayRotation()
     {
         PlayFirstLevel();
         Transform m = Scenes.mirror.transform;
         var r = m.GetComponent<Rotatable>();
-        m.rotation = Quaternion.Euler(0, 30, 0);
+        m.rotation = Quaternion.Euler(40, 30, 0);
         r.StartRayRotation(new Ray(new Vector3(6, 3, 0), Vector3.down), Vector3.up);
         r.RotateToRay(new Ray(new Vector3(5, 3, 1), Vector3.down), Vector3.up);
-        Near(Quaternion.Euler(0, -60, 0) * Vector3.forward, Fw(m));
+        Near(Quaternion.Euler(40, -60, 0) * Vector3.forward, Fw(m));
     }
 
     static Vector3 Panned(Vector3 p, float k)
