@@ -33,7 +33,7 @@ public class AutoMovingObject : MonoBehaviour {
     void Start ()
     {
         initPos = transform.position;
-        initialRot = transform.rotation;
+        initialRot = transform.localRotation;
         initTime = Time.time;
 
         // Backdating by one interval lets ToNextPoint add it back, so the first leg starts at

@@ -173,10 +173,11 @@ public class GameController : MonoBehaviour
         // Set complete record of the current level
         bool nextLocked=false;
         // With no level started, no record changes, but the end UI still opens with nextLocked
-        // false and an empty list.
+        // false and an empty list. A failed level is not passed and unlocks nothing.
         if (currentLevelID != null)
         {
-            gameRecordController.SetLevelRecord(currentLevelID, GameRecordController.LevelRecord.Passed);
+            if (pass)
+                gameRecordController.SetLevelRecord(currentLevelID, GameRecordController.LevelRecord.Passed);
 
             //check if exist the next level
             LevelInfo nextInfo = gameRecordController.GetNextLevel(currentLevelID);
@@ -187,7 +188,7 @@ public class GameController : MonoBehaviour
 
             // Unlock new levels
             LevelInfo passedInfo = gameRecordController.GetLevelInfo(currentLevelID);
-            if (passedInfo.levelID != null)
+            if (pass && passedInfo.levelID != null)
             {
                 foreach (string levelID in passedInfo.levelsToUnlock)
                 {

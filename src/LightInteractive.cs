@@ -35,8 +35,8 @@ public class LightInteractive : MonoBehaviour
         }
 
         // Tints blue and green by the remaining fraction, so the object turns toward red as it
-        // burns; a max of 0 divides by zero.
-        if (maxLightReceivedBeforeBurn >= 0)
+        // burns; a max of 0 or less leaves the colour as it is.
+        if (maxLightReceivedBeforeBurn > 0)
         {
             foreach (MeshRenderer mr in mRenderer)
             {

@@ -56,11 +56,14 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(Scenes.FirstLevel, GC.currentLevelID);
     }
 
-    // 6: the met condition passes the level, unlocks and lists the next, shows Next
+    // 6: a failed level stays Unlocked and unlocks nothing; the met condition passes the level, unlocks and lists the next, shows Next
     [Fact]
     public void WinningPassesAndUnlocks()
     {
         PlayFirstLevel();
+        GC.EndLevel(false);
+        EndShown(false, true, false, "");
+        Assert.Equal(new[] { Unlocked, Locked }, new[] { Rec.GetLevelRecord(Scenes.FirstLevel), Rec.GetLevelRecord(Scenes.SecondLevel) });
         LevelData.levelData.MetCondition();
         EndShown(true, true, false, "Reflection");
         Assert.Equal(Passed, Rec.GetLevelRecord(Scenes.FirstLevel));

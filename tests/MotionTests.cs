@@ -88,7 +88,8 @@ public class MotionTests : EngineTest
         Near(new Vector3(2, 0, 4), m);
     }
 
-    // 17: ping-pong folds 150 -> 30 with max 90; Self-space points are turned offsets from the start, and cycling jumps back to it
+    // 17: ping-pong folds 150 -> 30 with max 90; Self-space points are turned offsets from the start, and cycling jumps back to it;
+    // under a turned parent the start rotation stays
     [Fact]
     public void AutoMovingObjectPingPongsAndCyclesInSelfSpace()
     {
@@ -98,7 +99,9 @@ public class MotionTests : EngineTest
             fold = Mover(100);
             fold.pingpongRotation = true;
             self = Mover(0, new Vector3(2, 0, 0));
-            self.transform.rotation = Quaternion.Euler(0, 90, 0);
+            self.transform.parent = new GameObject("Parent").transform;
+            self.transform.parent.rotation = Quaternion.Euler(0, 90, 0);
+            self.transform.position = Vector3.right;
             self.movementSpace = Space.Self;
             self.cycling = true;
         });
