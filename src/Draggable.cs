@@ -30,7 +30,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         Vector3 objPosBeforeRaycast = transform.position;
         Ray pointerRay = Camera.main.ScreenPointToRay(eventData.position);
 
-        DragToDay(pointerRay, Vector3.up, transform.position, Vector3.zero);
+        DragToRay(pointerRay, Vector3.up, transform.position, Vector3.zero);
 
         dragOffset = objPosBeforeRaycast - transform.position;
 
@@ -52,7 +52,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         Ray pointerRay = Camera.main.ScreenPointToRay(eventData.position);
 
         // Projects the pointer onto the horizontal plane at the object's current height.
-        DragToDay(pointerRay, Vector3.up, transform.position, dragOffset);
+        DragToRay(pointerRay, Vector3.up, transform.position, dragOffset);
 
         RaycastHit hit;
         // When the spot below is not allowed, the object stays at its previous position.
@@ -62,11 +62,9 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         }
         else                                    
         {
-            Vector3 pos = transform.position;
             // Rests the object abovePlaneDistanec above the surface hit, along that surface's
             // normal.
-            pos = hit.point + hit.normal * abovePlaneDistanec;
-            transform.position = pos;
+            transform.position = hit.point + hit.normal * abovePlaneDistanec;
 
             isInSceneField = true;
         }
@@ -82,7 +80,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     /// Places the object where the ray meets the plane, plus offset. A ray parallel to the plane
     /// divides by zero.
     /// </summary>
-    public void DragToDay(Ray desPointerRay, Vector3 planeNormal, Vector3 planePoint, Vector3 offset)
+    public void DragToRay(Ray desPointerRay, Vector3 planeNormal, Vector3 planePoint, Vector3 offset)
     {
         float d = Vector3.Dot(planeNormal, (planePoint - desPointerRay.origin));
         Vector3 desPos = (d / Vector3.Dot(desPointerRay.direction, planeNormal)) * desPointerRay.direction + desPointerRay.origin;
