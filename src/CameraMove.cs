@@ -99,14 +99,14 @@ public class CameraMove : MonoBehaviour
                 {
                     Vector3 deltaScreenPos = mainCamera.ScreenToViewportPoint(Input.mousePosition) - Camera.main.ScreenToViewportPoint(lastMousePos);
 
-                    Vector3 cameraForwardToydoll = transform.TransformDirection(Vector3.forward);
+                    Vector3 cameraForwardPlaneH = transform.TransformDirection(Vector3.forward);
                     // Drop the vertical part so panning stays on the horizontal plane.
-                    cameraForwardToydoll -= Vector3.Dot(cameraForwardToydoll, Vector3.up) * Vector3.up;
-                    Vector3 cameraRightToyDoll = transform.TransformDirection(Vector3.right);
+                    cameraForwardPlaneH -= Vector3.Dot(cameraForwardPlaneH, Vector3.up) * Vector3.up;
+                    Vector3 cameraRight = transform.TransformDirection(Vector3.right);
 
                     Vector3 moveVec = new Vector3();
-                    moveVec += -deltaScreenPos.y * cameraForwardToydoll;
-                    moveVec += -deltaScreenPos.x * cameraRightToyDoll;
+                    moveVec += -deltaScreenPos.y * cameraForwardPlaneH;
+                    moveVec += -deltaScreenPos.x * cameraRight;
 
                     // Pan speed scales with height above referencePlaneY; at that height the
                     // camera does not move.
@@ -207,13 +207,13 @@ public class CameraMove : MonoBehaviour
                 else if (this.cameraMoveMode == CameraMoveMode.Scale)
                 {
                     // Per-frame spread change: 100 px wider at 0.05 moves 5 units closer.
-                    float sclaeDelta = (touchesDistance - lastTouchesDistance) * moveFowardFactor;
-                    if (lookAtPointDistance - sclaeDelta < minLookAtPointDistance)
-                        sclaeDelta = lookAtPointDistance - minLookAtPointDistance;
-                    else if (lookAtPointDistance - sclaeDelta > maxLookAtPointDistance)
-                        sclaeDelta = lookAtPointDistance - maxLookAtPointDistance;
-                    ZoomCamera(sclaeDelta);
-                    lookAtPointDistance -= sclaeDelta;
+                    float scaleDelta = (touchesDistance - lastTouchesDistance) * moveFowardFactor;
+                    if (lookAtPointDistance - scaleDelta < minLookAtPointDistance)
+                        scaleDelta = lookAtPointDistance - minLookAtPointDistance;
+                    else if (lookAtPointDistance - scaleDelta > maxLookAtPointDistance)
+                        scaleDelta = lookAtPointDistance - maxLookAtPointDistance;
+                    ZoomCamera(scaleDelta);
+                    lookAtPointDistance -= scaleDelta;
                 }
 
                 // Stored every frame, so Rotate and Scale use deltas between frames.
@@ -227,15 +227,15 @@ public class CameraMove : MonoBehaviour
                 {
                     Vector3 deltaScreenPos = mainCamera.ScreenToViewportPoint(touch1Pos) - Camera.main.ScreenToViewportPoint(lastTouchesMiddle);
 
-                    Vector3 cameraForwardToydoll = transform.TransformDirection(Vector3.forward);
-                    cameraForwardToydoll -= Vector3.Dot(cameraForwardToydoll, Vector3.up) * Vector3.up;
-                    Vector3 cameraRightToyDoll = transform.TransformDirection(Vector3.right);
+                    Vector3 cameraForwardPlaneH = transform.TransformDirection(Vector3.forward);
+                    cameraForwardPlaneH -= Vector3.Dot(cameraForwardPlaneH, Vector3.up) * Vector3.up;
+                    Vector3 cameraRight = transform.TransformDirection(Vector3.right);
 
                     Vector3 moveVec = new Vector3();
                     // Vertical drag is weighted by height/width of the screen resolution, for
                     // example 1080/1920 = 0.5625.
-                    moveVec += -deltaScreenPos.y * cameraForwardToydoll * ((float)Screen.currentResolution.height / (float)Screen.currentResolution.width);
-                    moveVec += -deltaScreenPos.x * cameraRightToyDoll;
+                    moveVec += -deltaScreenPos.y * cameraForwardPlaneH * ((float)Screen.currentResolution.height / Screen.currentResolution.width);
+                    moveVec += -deltaScreenPos.x * cameraRight;
 
                     transform.Translate(moveVec * cameraMoveFactor * (transform.position.y - referencePlaneY), Space.World);
                 }
