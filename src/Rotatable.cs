@@ -33,7 +33,7 @@ public class Rotatable : MonoBehaviour, ISelectHandler, IDeselectHandler
 		{
 			// The button is hidden every frame while nothing is selected, even if another object
 			// showed it.
-			ShwoSelectedUI(false);
+			ShowSelectedUI(false);
 		}
 
 	}
@@ -99,9 +99,9 @@ public class Rotatable : MonoBehaviour, ISelectHandler, IDeselectHandler
 	public virtual void OnSelect (BaseEventData eventData)
 	{
 		if (enableHorizontalRotate || enableVerticalRotate)
-			ShwoSelectedUI (true);
+			ShowSelectedUI (true);
 		else
-			ShwoSelectedUI (false);
+			ShowSelectedUI (false);
 	}
 
 	public virtual void OnDeselect (BaseEventData eventData)
@@ -113,12 +113,12 @@ public class Rotatable : MonoBehaviour, ISelectHandler, IDeselectHandler
 		
 	}
 
-	public void ShwoSelectedUI (bool show)
+	public void ShowSelectedUI (bool show)
 	{
 
 		UI_Element = GamePlayUIViewer.gamePlayUIViewer.rotateButtonTransform;
 		// Looked up on each call, so UpdateButtonPosition must not run before the first
-		// ShwoSelectedUI.
+		// ShowSelectedUI.
 		canvasRect = GamePlayUIViewer.gamePlayUIViewer.GetComponent<RectTransform>();
 		if (show)
 		{
@@ -136,12 +136,12 @@ public class Rotatable : MonoBehaviour, ISelectHandler, IDeselectHandler
 
 	public void UpdateButtonPosition()
 	{
-		Transform potalcenter;
+		Transform rotateThis;
 		if (linkParent)
-			potalcenter = this.transform.root;
+			rotateThis = this.transform.root;
 		else
-			potalcenter = transform;
-		Vector2 screenPosition = (Vector2)(CameraMove.mainCamera.WorldToViewportPoint(potalcenter.position + topOffsetWorld) + topOffsetView);
+			rotateThis = transform;
+		Vector2 screenPosition = CameraMove.mainCamera.WorldToViewportPoint(rotateThis.position + topOffsetWorld) + topOffsetView;
 		// Turns viewport coordinates (0..1) into anchored canvas coordinates centred on the
 		// canvas, e.g. x 0.75 on an 800-wide canvas gives 200.
 		Vector2 UI_position = new Vector2( screenPosition.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, screenPosition.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
