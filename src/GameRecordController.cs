@@ -262,8 +262,7 @@ public class GameRecordController : MonoBehaviour
         long currentTick = currentTime.Ticks;
 
         long timePast = currentTick - gameData.lastHintTick;
-        // 864000000000 ticks = 24 h × 3600 s × 10,000,000 ticks per second.
-        long timeNeedForNewHint = 864000000000L;        // One day
+        long timeNeedForNewHint = TimeSpan.TicksPerDay;
         
         long hintToAdd = timePast / timeNeedForNewHint;
         if(hintToAdd > 0)      // At least have 1 new hint
