@@ -204,18 +204,18 @@ public class Plant : MonoBehaviour
 
 	private void UpdateAnimationForBurning ()
 	{
-		float lightLevel = accumulatedIntensity / requiredIntensity * 1.3f + 1.2f;;
+		float lightLevel = accumulatedIntensity / requiredIntensity * 1.3f + 1.2f;
 		Color baseColor = burningColor;
-		Color emissionColor = baseColor * lightLevel;
+		Color _emissionColor = baseColor * lightLevel;
 
 		if (accumulatedIntensity <= 0)
 		{
-			emissionColor = burningColor;
+			_emissionColor = burningColor;
 		}
 
 		foreach (SkinnedMeshRenderer mR in mRenderer)
 		{
-			mR.material.SetColor ("_EmissionColor", emissionColor);
+			mR.material.SetColor ("_EmissionColor", _emissionColor);
 		}
 
 	}
