@@ -22,7 +22,7 @@ public class LightSegment : MonoBehaviour
     private Vector3 startPointField;
     private Vector3 endPointField;
     public Vector3 directionField;
-    private LineRenderer lineRendere;
+    private LineRenderer lineRenderer;
     private LightInteractive currentInteractedObject;
 
     public GameObject fromObject;
@@ -79,8 +79,8 @@ public class LightSegment : MonoBehaviour
 
     private void Awake()
     {
-        lineRendere = GetComponent<LineRenderer>();
-        lineRendere.sortingOrder = 20;
+        lineRenderer = GetComponent<LineRenderer>();
+        lineRenderer.sortingOrder = 20;
     }
     // Use this for initialization
     void Start()
@@ -99,14 +99,14 @@ public class LightSegment : MonoBehaviour
     /// </summary>
     public virtual void RenderLight()
     {
-        lineRendere.SetVertexCount(2);
-        lineRendere.SetPosition(0, startPoint);
-        lineRendere.SetPosition(1, endPoint);
+        lineRenderer.SetVertexCount(2);
+        lineRenderer.SetPosition(0, startPoint);
+        lineRenderer.SetPosition(1, endPoint);
         Color startC = lightColor;
         Color endC = lightColor;
         startC.a = GetIntensityAt(0);
         endC.a = GetIntensityAt(1);
-        lineRendere.SetColors(startC, endC);
+        lineRenderer.SetColors(startC, endC);
     }
 
     /// <summary>
