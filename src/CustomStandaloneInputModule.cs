@@ -25,7 +25,6 @@ public class CustomStandaloneInputModule : StandaloneInputModule
         }
         else
         { // No pointer data exists
-            // No pointer has been seen yet.
             return false;
         }
         if (m_PointerData[pointerId].pointerEnter == null || m_PointerData[pointerId].pointerEnter.tag == "UI")
