@@ -52,7 +52,7 @@ public class InputTests : EngineTest
 
     static Vector3 LookAt { get { return Rig.position + Fw(Rig) * Cam.lookAtPointDistance; } }
 
-    // 19: a press on the mirror selects it, lights its highlight and fires onSelect
+    // a press on the mirror selects it, lights its highlight and fires onSelect
     [Fact]
     public void PressSelects()
     {
@@ -66,7 +66,7 @@ public class InputTests : EngineTest
         Assert.Equal(1, n);
     }
 
-    // 19: the next press turns the previous highlight off; a clearing selectable clears all, hides the button, fires no onSelect
+    // the next press turns the previous highlight off; a clearing selectable clears all, hides the button, fires no onSelect
     [Fact]
     public void SelectionSwapsAndClears()
     {
@@ -88,7 +88,7 @@ public class InputTests : EngineTest
         Assert.Equal(0, n);
     }
 
-    // 20: selecting shows the rotate button above the mirror, growing from nothing; dragging it turns the mirror about Y
+    // selecting shows the rotate button above the mirror, growing from nothing; dragging it turns the mirror about Y
     [Fact]
     public void RotateButtonTurnsMirror()
     {
@@ -112,7 +112,7 @@ public class InputTests : EngineTest
         return new Vector2(v.x * 800 - 400, (v.y + 0.01f) * 600 - 300);
     }
 
-    // 20: the button follows the camera; vertical drag only when enabled; linkParent turns the root
+    // the button follows the camera; vertical drag only when enabled; linkParent turns the root
     [Fact]
     public void RotateRules()
     {
@@ -137,7 +137,7 @@ public class InputTests : EngineTest
         Near(Quaternion.Euler(0, 10, 0) * Fw(root), Fw(m));
     }
 
-    // 20: StartRayRotation / RotateToRay turn the tilted mirror about the axis by the swept angle
+    // StartRayRotation / RotateToRay turn the tilted mirror about the axis by the swept angle
     [Fact]
     public void RayRotation()
     {
@@ -156,7 +156,7 @@ public class InputTests : EngineTest
         return p - Vector3.forward * (k * 0.02f * 30 * 20 * Mathf.Sin(a) * Mathf.Cos(a));
     }
 
-    // 21: left drag pans at constant height, right drag orbits the look-at point, the wheel zooms within the limits
+    // left drag pans at constant height, right drag orbits the look-at point, the wheel zooms within the limits
     [Fact]
     public void MouseMovesCamera()
     {
@@ -182,7 +182,7 @@ public class InputTests : EngineTest
         Assert.Equal(25, Cam.lookAtPointDistance, 3);
     }
 
-    // 21: no pan while the pointer is over a "UI" object
+    // no pan while the pointer is over a "UI" object
     [Fact]
     public void NoPanOverUI()
     {
@@ -196,7 +196,7 @@ public class InputTests : EngineTest
         Near(p, Rig.position);
     }
 
-    // 21: touch: one finger pans, two fingers pinch-zoom past 50 px of spread, or orbit past 50 px of middle motion
+    // touch: one finger pans, two fingers pinch-zoom past 50 px of spread, or orbit past 50 px of middle motion
     [Fact]
     public void TouchMovesCamera()
     {
@@ -223,7 +223,7 @@ public class InputTests : EngineTest
         Assert.True(Fw(Rig).x < -0.5f);
     }
 
-    // 22: not on the interface before any pointer, on it over nothing or a "UI" object, off it over the floor
+    // not on the interface before any pointer, on it over nothing or a "UI" object, off it over the floor
     [Fact]
     public void PointerOverInterface()
     {

@@ -33,7 +33,7 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(unlocked, UI.unlockedLevelsText.text);
     }
 
-    // 5: a level button shows LoadingScene, then the level, and sets currentLevelID
+    // a level button shows LoadingScene, then the level, and sets currentLevelID
     [Fact]
     public void StartLevelLoadsLoadingThenLevel()
     {
@@ -45,7 +45,7 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(Scenes.FirstLevel, GC.currentLevelID);
     }
 
-    // 5: a scene that can't be loaded shows LoadingScene only and keeps currentLevelID
+    // a scene that can't be loaded shows LoadingScene only and keeps currentLevelID
     [Fact]
     public void StartLevelOfUnknownSceneKeepsLevel()
     {
@@ -56,7 +56,7 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(Scenes.FirstLevel, GC.currentLevelID);
     }
 
-    // 6: a failed level stays Unlocked and unlocks nothing; the met condition passes the level, unlocks and lists the next, shows Next
+    // a failed level stays Unlocked and unlocks nothing; the met condition passes the level, unlocks and lists the next, shows Next
     [Fact]
     public void WinningPassesAndUnlocks()
     {
@@ -70,7 +70,7 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(Unlocked, Rec.GetLevelRecord(Scenes.SecondLevel));
     }
 
-    // 6: winningConditionNum met conditions are needed; UnmetConditio undoes one
+    // winningConditionNum met conditions are needed; UnmetConditio undoes one
     [Fact]
     public void WinningNeedsAllConditions()
     {
@@ -84,7 +84,7 @@ public class LevelFlowTests : EngineTest
         Assert.True(UI.gameEndPanel.activeSelf);
     }
 
-    // 6: Next across a chapter's end loads it; the last level shows the final Quit only;
+    // Next across a chapter's end loads it; the last level shows the final Quit only;
     // replaying lists no level that is no longer Locked and keeps it Passed
     [Fact]
     public void NextLevelAcrossChapterAndLast()
@@ -108,7 +108,7 @@ public class LevelFlowTests : EngineTest
         Assert.Equal(Passed, Rec.GetLevelRecord(Scenes.LastLevel));
     }
 
-    // 7: both quit buttons stop the BGM, load their scene, post menu music, save the record
+    // both quit buttons stop the BGM, load their scene, post menu music, save the record
     [Fact]
     public void LeavingStopsMusicAndSaves()
     {
@@ -131,7 +131,7 @@ public class LevelFlowTests : EngineTest
         }
     }
 
-    // 8: a finished ad shows the level's hint image in the hint panel
+    // a finished ad shows the level's hint image in the hint panel
     [Fact]
     public void FinishedAdShowsHint()
     {
@@ -142,7 +142,7 @@ public class LevelFlowTests : EngineTest
         Assert.Same(LevelData.levelData.hintImage, UI.hintImage.sprite);
     }
 
-    // 8: Skipped shows none, Failed shows it off mobile only, allowHint false never
+    // Skipped shows none, Failed shows it off mobile only, allowHint false never
     [Fact]
     public void AdResultsDecideHint()
     {
@@ -160,7 +160,7 @@ public class LevelFlowTests : EngineTest
         }
     }
 
-    // 9: a track plays looped, an out-of-range index changes nothing, -1 stops
+    // a track plays looped, an out-of-range index changes nothing, -1 stops
     [Fact]
     public void PlayBGMPlaysLoopedAndStops()
     {

@@ -64,7 +64,7 @@ public class LightTests : EngineTest
 
     static string V(params Vector3[] vs) => string.Join(";", vs.Select(v => $"{v.x:0.##;-0.##;0} {v.y:0.##;-0.##;0} {v.z:0.##;-0.##;0}"));
 
-    // 10: ends at the nearest hit on lighthitLayer but fromObject, else at its range (capped); fades
+    // ends at the nearest hit on lighthitLayer but fromObject, else at its range (capped); fades
     [Fact]
     public void BeamStopsAtNearestHit()
     {
@@ -87,7 +87,7 @@ public class LightTests : EngineTest
         Assert.Equal(10000, b.endPoint.x, 1);
     }
 
-    // 11: reflects from the hit point, turns with the mirror, goes when the beam leaves
+    // reflects from the hit point, turns with the mirror, goes when the beam leaves
     [Fact]
     public void MirrorReflects()
     {
@@ -106,7 +106,7 @@ public class LightTests : EngineTest
         Assert.True(c == null);
     }
 
-    // 12: Snell's law (45 deg in, index 1.5: sin 0.471 out); turned while lit, none on total reflection, then bent again
+    // Snell's law (45 deg in, index 1.5: sin 0.471 out); turned while lit, none on total reflection, then bent again
     [Fact]
     public void Refraction()
     {
@@ -127,7 +127,7 @@ public class LightTests : EngineTest
         Assert.Equal("0.96 0 0.29", V(b.children[0].direction));
     }
 
-    // 13: (Not)Enough once a crossing, with material, to the door; Enter / Stay over threshold; zero
+    // (Not)Enough once a crossing, with material, to the door; Enter / Stay over threshold; zero
     [Fact]
     public void TriggerCrossings()
     {
@@ -157,7 +157,7 @@ public class LightTests : EngineTest
         Assert.Equal("EOssCCEO", log);
     }
 
-    // 14: drains, reddens, at 0 moves off; the copy at SpawnPoint burns too; old gone 0.5 s on
+    // drains, reddens, at 0 moves off; the copy at SpawnPoint burns too; old gone 0.5 s on
     [Fact]
     public void BurnAndRespawn()
     {
@@ -204,7 +204,7 @@ public class LightTests : EngineTest
         return p;
     }
 
-    // 15: lit at requiredIntensity of summed light, burnt under two beams with enableBurning
+    // lit at requiredIntensity of summed light, burnt under two beams with enableBurning
     [Fact]
     public void PlantLightsThenBurns()
     {
@@ -222,7 +222,7 @@ public class LightTests : EngineTest
         Assert.Equal("USB Burnt", Log(p.mRenderer));
     }
 
-    // 15: fixedRequiredTime counts seconds; dark, it goes down unless remainLitup, timed or not
+    // fixedRequiredTime counts seconds; dark, it goes down unless remainLitup, timed or not
     [Theory]
     [InlineData(0.75f, 0.5f)]
     [InlineData(0, 2)]
@@ -242,7 +242,7 @@ public class LightTests : EngineTest
         Assert.Equal("UD Normal", Log(p.mRenderer));
     }
 
-    // 23: sources over dimension in the local Z-Y plane with the grid's light values; one column on the centre line
+    // sources over dimension in the local Z-Y plane with the grid's light values; one column on the centre line
     [Fact]
     public void LightGrid()
     {
@@ -264,7 +264,7 @@ public class LightTests : EngineTest
         Assert.All(Probe.all, l => Assert.Equal((0.8f, 0.2f, Color.red), (l.startIntensity, l.attenuation, l.lightColor)));
     }
 
-    // 24: h x V sources at start if enabledWhenStart, else at energy 60; only once
+    // h x V sources at start if enabledWhenStart, else at energy 60; only once
     [Fact]
     public void PointLight()
     {

@@ -41,7 +41,7 @@ public class MotionTests : EngineTest
         EngineHost.Send<IDragHandler>(m, h => h.OnDrag(Pointer(to)));
     }
 
-    // 16: opens only at requiredTriggerNum Opens, slides along its own left at openSpeed to exactly moveDistance, snaps to a lowered distance, returns at closeSpeed to exactly the start
+    // opens only at requiredTriggerNum Opens, slides along its own left at openSpeed to exactly moveDistance, snaps to a lowered distance, returns at closeSpeed to exactly the start
     [Fact]
     public void MovingDoorOpensWithEnoughTriggersAndCloses()
     {
@@ -73,7 +73,7 @@ public class MotionTests : EngineTest
         Near(Vector3.zero, door);
     }
 
-    // 17: turns at rotationSpeed wrapping at rotationMaxAngle (150 -> 60); moves to World points one per timeInterval, then stops
+    // turns at rotationSpeed wrapping at rotationMaxAngle (150 -> 60); moves to World points one per timeInterval, then stops
     [Fact]
     public void AutoMovingObjectTurnsAndMovesThroughPointsThenStops()
     {
@@ -88,7 +88,7 @@ public class MotionTests : EngineTest
         Near(new Vector3(2, 0, 4), m);
     }
 
-    // 17: ping-pong folds 150 -> 30 with max 90; Self-space points are turned offsets from the start, and cycling jumps back to it;
+    // ping-pong folds 150 -> 30 with max 90; Self-space points are turned offsets from the start, and cycling jumps back to it;
     // under a turned parent the start rotation stays
     [Fact]
     public void AutoMovingObjectPingPongsAndCyclesInSelfSpace()
@@ -113,7 +113,7 @@ public class MotionTests : EngineTest
         Assert.Equal(Mathf.Cos(30 * Mathf.Deg2Rad), Turn(fold), 3);
     }
 
-    // 18: the mirror follows the pointer on its plane, keeping where it was grabbed, and rests abovePlaneDistanec above the floor
+    // the mirror follows the pointer on its plane, keeping where it was grabbed, and rests abovePlaneDistanec above the floor
     [Fact]
     public void DraggedMirrorFollowsPointerAndRestsAboveFloor()
     {
@@ -123,7 +123,7 @@ public class MotionTests : EngineTest
         Near(new Vector3(2, 2, 3), Scenes.mirror);
     }
 
-    // 18: placement needs allowObject and equal indexes unless either is -1; off the floor or while the camera pans it stays
+    // placement needs allowObject and equal indexes unless either is -1; off the floor or while the camera pans it stays
     [Fact]
     public void DragPlacesOnlyWhereAllowed()
     {

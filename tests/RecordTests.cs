@@ -54,7 +54,7 @@ public class RecordTests : EngineTest
         return string.Join("|", Array.ConvertAll(texts, t => t.text));
     }
 
-    // 1: one kept GameController, record loaded, language applied, menu music; a later copy removes itself
+    // one kept GameController, record loaded, language applied, menu music; a later copy removes itself
     [Fact]
     public void Boot_KeepsOneGameController()
     {
@@ -73,7 +73,7 @@ public class RecordTests : EngineTest
         Assert.Same(first.GetComponent<MainAudioController>(), GameController.audioController);
     }
 
-    // 2: levels, hints and language saved at a scene unload come back after a reboot
+    // levels, hints and language saved at a scene unload come back after a reboot
     [Fact]
     public void Record_RoundTripsAcrossReboot()
     {
@@ -89,7 +89,7 @@ public class RecordTests : EngineTest
         Assert.Equal("开始", Scenes.menu.startButton.GetComponentInChildren<Text>().text);
     }
 
-    // 2: a foreign-header or truncated record file gives a fresh record
+    // a foreign-header or truncated record file gives a fresh record
     [Fact]
     public void Record_ForeignOrTruncatedFileIsFresh()
     {
@@ -109,7 +109,7 @@ public class RecordTests : EngineTest
         }
     }
 
-    // 3: a day and a half since the last hint gives one hint and restarts the clock
+    // a day and a half since the last hint gives one hint and restarts the clock
     [Fact]
     public void Hints_OnePerWholeDay()
     {
@@ -118,7 +118,7 @@ public class RecordTests : EngineTest
         Assert.True(Saved().lastHintTick > old.lastHintTick + TimeSpan.TicksPerDay);
     }
 
-    // 3: under a day keeps hints and clock; many days cap at MaxHintNum
+    // under a day keeps hints and clock; many days cap at MaxHintNum
     [Fact]
     public void Hints_ClockKeptUnderADay_CappedAtMax()
     {
@@ -129,7 +129,7 @@ public class RecordTests : EngineTest
         Assert.Equal(4, R.hintLeft);
     }
 
-    // 4: a Chinese system language gives CH, saved; the menu shows texts with colour tint
+    // a Chinese system language gives CH, saved; the menu shows texts with colour tint
     [Fact]
     public void Language_ChineseSystemGivesChineseMenu()
     {
@@ -143,7 +143,7 @@ public class RecordTests : EngineTest
         Assert.Equal("清除记录|是|否|确定清除所有进度吗？", Labels(menu.clearText, menu.yesText, menu.noText, menu.whetherClearText));
     }
 
-    // 4: the game play menu in EN then CH; a cut scene's Fungus Localization gets the language
+    // the game play menu in EN then CH; a cut scene's Fungus Localization gets the language
     [Fact]
     public void Language_GamePlayMenuAndCutScene()
     {
